@@ -15,13 +15,13 @@ internal static class BirthdayCardPatch
         try
         {
             var citizen = __instance.birthdayCitizen;
-            var facts = ((Human)citizen)?.factDictionary;
+            var facts = citizen?.factDictionary;
             // Citizens with a "LivesAt" fact, or without facts, go through the game's own code.
             if (facts == null || facts.ContainsKey("LivesAt")) return true;
 
             // Logging stops after 20 cards so a broken city does not flood the log.
             if (told++ < 20)
-                Plugin.L.LogInfo($"Birthday card for '{((Human)citizen).GetCitizenName()}', who has no home: built without the home link so loading can go on.");
+                Plugin.L.LogInfo($"Birthday card for '{citizen.GetCitizenName()}', who has no home: built without the home link so loading can go on.");
             // Returning false skips the original method for this card.
             return false;
         }
