@@ -56,7 +56,7 @@ internal static class GetCityFilePatch
         }
     }
 
-    // the longest city editor city file whose name contains the live name, as a whole word
+    // the longest city editor city name that is a whole word of the stored name
     private static string ByName(string codeName)
     {
         string best = null;
